@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Vuforia
+{
+    /// <summary>
+    /// Empty subclass so the abstract behaviour can be added from the component menu.
+    /// </summary>
+    [AddComponentMenu("Vuforia/AR_CylinderTarget")]
+    public class CylinderTargetBehaviour : CylinderTargetAbstractBehaviour
+    {
+    }
+}
