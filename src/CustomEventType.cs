@@ -1,0 +1,7 @@
+public enum CustomEventType
+{
+    OnTrackingFound,
+    OnTrackingLost,
+    OnShowUI,
+    OnHideUI
+}
