@@ -156,7 +156,7 @@ namespace UnityEngine
         {
             for (var t = source.GetType(); t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(Fields))
-                    if (!f.IsNotSerialized && !f.IsInitOnly && (t.Assembly == typeof(Object).Assembly
+                    if ((f.Attributes & (FieldAttributes.NotSerialized | FieldAttributes.InitOnly)) == 0 && (t.Assembly == typeof(Object).Assembly
                         || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !typeof(Delegate).IsAssignableFrom(f.FieldType)))
                         f.SetValue(target, Map(f.GetValue(source), map));
         }
