@@ -12,15 +12,21 @@ public class DialogAlert : MonoBehaviour
 
     public static void Show(Transform parent, string message, Action onClose = null)
     {
-        var dialog = (Instantiate(Resources.Load("Prefabs/DialogAlert", typeof(GameObject))) as GameObject).GetComponent<DialogAlert>();
+        Open<DialogAlert>("Prefabs/DialogAlert", parent, message, onClose);
+    }
+
+    protected static T Open<T>(string path, Transform parent, string message, Action onClose) where T : DialogAlert
+    {
+        var dialog = (Instantiate(Resources.Load(path, typeof(GameObject))) as GameObject).GetComponent<T>();
         dialog.transform.SetParent(parent);
         dialog.transform.localPosition = Vector3.zero;
         dialog.transform.localScale = Vector3.one;
         dialog.message.text = message;
         dialog.onClose = onClose;
+        return dialog;
     }
 
-    public void OnBtnOkCli()
+    public void OnBtnCloseCli()
     {
         if (onClose != null)
             onClose();

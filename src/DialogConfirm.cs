@@ -1,37 +1,22 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
-/// A question with Yes and No buttons under the given parent. Each calls its callback, then closes
-/// the dialog.
+/// A question with Yes and No buttons under the given parent. Yes calls onYes and No calls onNo;
+/// either closes the dialog.
 /// </summary>
-public class DialogConfirm : MonoBehaviour
+public class DialogConfirm : DialogAlert
 {
-    public Text message;
     Action onYes;
-    Action onNo;
 
     public static void Show(Transform parent, string message, Action onYes, Action onNo)
     {
-        var dialog = (Instantiate(Resources.Load("Prefabs/DialogConfirm", typeof(GameObject))) as GameObject).GetComponent<DialogConfirm>();
-        dialog.transform.SetParent(parent);
-        dialog.transform.localPosition = Vector3.zero;
-        dialog.transform.localScale = Vector3.one;
-        dialog.message.text = message;
-        dialog.onYes = onYes;
-        dialog.onNo = onNo;
+        Open<DialogConfirm>("Prefabs/DialogConfirm", parent, message, onNo).onYes = onYes;
     }
 
     public void OnBtnYesCli()
     {
         onYes();
-        Destroy(gameObject);
-    }
-
-    public void OnBtnNoCli()
-    {
-        onNo();
         Destroy(gameObject);
     }
 }

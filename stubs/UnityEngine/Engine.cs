@@ -59,15 +59,16 @@ namespace UnityEngine
         {
             frameCount++;
             time += FrameTime;
-            foreach (var mb in Behaviours())
+            var behaviours = Behaviours();
+            foreach (var mb in behaviours)
                 if (mb.awoken && !mb.started && mb.enabled && Active(mb)) { mb.started = true; Call(mb, "Start"); }
-            foreach (var mb in Behaviours())
+            foreach (var mb in behaviours)
                 if (mb.started && mb.enabled && Active(mb)) Call(mb, "Update");
             foreach (var i in invokes.ToArray())
                 if (i.at <= time + Eps && invokes.Remove(i) && i.owner) Call(i.owner, i.method);
             RunCoroutines(false);
             Triggers();
-            foreach (var mb in Behaviours())
+            foreach (var mb in behaviours)
                 if (mb.started && mb.enabled && Active(mb)) Call(mb, "LateUpdate");
             RunCoroutines(true);
             foreach (var d in destroys.ToArray())
