@@ -20,9 +20,9 @@ public class Host
     public static Host Start()
     {
         Scenes.Register();
-        SceneManager.LoadScene("MainMenu");
-        Engine.Frame();
-        return new Host();
+        var host = new Host();
+        host.Run("scene MainMenu");
+        return host;
     }
 
     /// <summary>Runs one command; false on "quit".</summary>
@@ -45,7 +45,7 @@ public class Host
             case "qr": Qr(rest); break;
             case "key": Input.SetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); Engine.Frame(); break;
             case "shake": Shake(); break;
-            case "scene": SceneManager.LoadScene(words[1]); Engine.Frame(); break;
+            case "scene": SceneManager.LoadScene(words[1]); Frames(2); break;
             case "show": Console.Write(Show()); break;
             case "quit": return false;
             default: Console.WriteLine("Commands: frames N, click NAME, type NAME TEXT, tap X Y [NAME], drag X1 Y1 X2 Y2 [NAME], swipe DX, pinch D, found NAME, lost NAME, qr TEXT, key NAME, shake, scene NAME, show, quit"); break;

@@ -147,11 +147,7 @@ public class CheshenMain : MonoBehaviour
                 scanGetedCardInfo.transform.localEulerAngles = Vector3.zero;
                 if (!carButtonL.car)
                 {
-                    if (scanCarRemind)
-                    {
-                        scanCarRemind.DestroyCar();
-                    }
-                    else
+                    if (!scanCarRemind)
                     {
                         var scanCarRemindGo = Instantiate(Globe.cheshenAssetBundleManager.GetFromAssetBundle("ScanCarRemind", typeof(GameObject)), new Vector3(0.16f, 0.77f, 0), Quaternion.Euler(-90, 90, 0)) as GameObject;
                         scanCarRemind = scanCarRemindGo.GetComponent<ScanCarRemind>();

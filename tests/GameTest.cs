@@ -93,7 +93,7 @@ public abstract class GameTest : IDisposable
     /// <summary>The front card of the main menu opens its product: confirm the update, download, Loading, the scene.</summary>
     protected void OpenProduct()
     {
-        Run("click CardButtonOne", "click BtnYes", "frames 45");
+        Run("click " + Find<MainMenuUIControl>("MainMenu").CardButtonOne.name, "click BtnYes", "frames 45");
     }
 
     protected void AssertNoExceptions()
