@@ -185,7 +185,7 @@ public class Host
         {
             int depth = 0;
             for (var t = go.transform.parent; t != null; t = t.parent) depth++;
-            var notes = go.GetComponentsInChildren<Component>(true).Where(c => c.gameObject == go).Select(Describe).Where(d => d != null);
+            var notes = go.GetComponents<Component>().Select(Describe).Where(d => d != null);
             var p = go.transform.localPosition;
             if (Math.Abs(p.x) > Screen.width || Math.Abs(p.y) > Screen.height) notes = notes.Append("(off screen)");
             s.Append(new string(' ', depth * 2) + go.name + string.Concat(notes.Select(d => "  " + d)) + "\n");

@@ -72,15 +72,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            mainTexture = source.mainTexture;
-            colors = new Dictionary<string, Color>(source.colors);
-        }
-
-        internal Material() { }
-
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public bool HasProperty(string propertyName) { return colors.ContainsKey(propertyName); }
         public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out var c) ? c : Color.white; }

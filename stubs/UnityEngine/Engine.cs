@@ -39,7 +39,7 @@ namespace UnityEngine
         /// <summary>Host side: destroys everything and clears time, timers and input.</summary>
         public static void Reset()
         {
-            foreach (var go in objects.ToArray()) if (go.transform.parentT is null) DestroyNow(go);
+            foreach (var go in Roots()) DestroyNow(go);
             destroys.Clear();
             invokes.Clear();
             coroutines.Clear();
@@ -102,8 +102,8 @@ namespace UnityEngine
         static void Load(string name)
         {
             sceneName = name;
-            foreach (var go in objects.ToArray())
-                if (go.transform.parentT is null && !go.dontDestroy) DestroyNow(go);
+            foreach (var go in Roots())
+                if (!go.dontDestroy) DestroyNow(go);
             if (!scenes.TryGetValue(name, out var build))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded");
@@ -112,8 +112,7 @@ namespace UnityEngine
             loading = true;
             try { build(); }
             finally { loading = false; }
-            foreach (var go in objects.ToArray())
-                if (go.transform.parentT is null) Refresh(go);
+            foreach (var go in Roots()) Refresh(go);
         }
 
         /// <summary>Awake on first activation, then OnEnable or OnDisable as enabled and active change.</summary>
@@ -142,26 +141,19 @@ namespace UnityEngine
 
         internal static void DestroyNow(Object obj)
         {
-            if (obj is null || obj.destroyed) return;
-            if (obj is GameObject go)
+            if (obj is null || obj.destroyed || obj is Transform) return;
+            var go = obj as GameObject;
+            var all = go != null ? go.GetComponentsInChildren<MonoBehaviour>(true) : obj is MonoBehaviour one ? new[] { one } : new MonoBehaviour[0];
+            foreach (var mb in all) if (mb.enableCalled) { mb.enableCalled = false; Call(mb, "OnDisable"); }
+            foreach (var mb in all) if (mb.awoken) Call(mb, "OnDestroy");
+            if (go != null)
             {
-                var all = go.GetComponentsInChildren<MonoBehaviour>(true);
-                foreach (var mb in all) if (mb.enableCalled) { mb.enableCalled = false; Call(mb, "OnDisable"); }
-                foreach (var mb in all) if (mb.awoken) Call(mb, "OnDestroy");
                 if (!(go.transform.parentT is null)) go.transform.parentT.children.Remove(go.transform);
                 MarkDestroyed(go);
+                return;
             }
-            else if (obj is Component c && !(obj is Transform))
-            {
-                if (c is MonoBehaviour mb)
-                {
-                    if (mb.enableCalled) { mb.enableCalled = false; Call(mb, "OnDisable"); }
-                    if (mb.awoken) Call(mb, "OnDestroy");
-                }
-                c.go.components.Remove(c);
-                c.destroyed = true;
-            }
-            else obj.destroyed = true;
+            if (obj is Component c) c.go.components.Remove(c);
+            obj.destroyed = true;
         }
 
         static void MarkDestroyed(GameObject go)

@@ -109,7 +109,7 @@ namespace UnityEngine
             return null;
         }
 
-        internal T[] GetComponents<T>()
+        public T[] GetComponents<T>()
         {
             var list = new List<T>();
             foreach (var c in components)
