@@ -191,7 +191,6 @@ namespace UnityEngine
         public byte[] bytes { get; private set; }
         public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
         public bool isDone { get { return true; } }
-        public AssetBundle assetBundle { get { return AssetBundle.LoadFromMemory(bytes); } }
 
         public WWW(string url) : this(url, null) { }
 
