@@ -105,7 +105,8 @@ public class AssetBundleManager
         var files = manifest["bundles"];
         for (int i = 0; i < files.Count; i++)
         {
-            string path = CachePath((string)files[i]);
+            string file = (string)files[i];
+            string path = CachePath(file);
             byte[] bytes;
             if (cacheIsCurrent && File.Exists(path))
             {
@@ -113,7 +114,7 @@ public class AssetBundleManager
             }
             else
             {
-                var www = new WWW(RestHttp.serverURL() + (string)files[i]);
+                var www = new WWW(RestHttp.serverURL() + file);
                 yield return www;
                 if (id != loadId)
                     yield break;

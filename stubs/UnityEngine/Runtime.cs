@@ -91,12 +91,11 @@ namespace UnityEngine
             get
             {
                 if (dataPath == null)
-                    dataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH")
+                    persistentDataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH")
                         ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".ar-app");
-                Directory.CreateDirectory(dataPath);
                 return dataPath;
             }
-            set { dataPath = value; }
+            set { Directory.CreateDirectory(dataPath = value); }
         }
 
         /// <summary>Loads at the end of the frame.</summary>
