@@ -116,6 +116,7 @@ public class CarShowThroughCard
 	internal static void HideWhenLostTracnkable()
 	{
 		DestroyObj(ref car);
+		canClose = true;
 	}
 
 	internal static void Close(bool canInit)

@@ -73,6 +73,7 @@ public class CheshenMain : MonoBehaviour
 
     void Start()
     {
+        if (!Globe.cheshenAssetBundleManager.hasDownloaded) return;
         carChangeEffectLeft = Globe.cheshenAssetBundleManager.GetFromAssetBundle("CarChangeEffectL", typeof(GameObject));
         carChangeEffectRight = Globe.cheshenAssetBundleManager.GetFromAssetBundle("CarChangeEffectR", typeof(GameObject));
         carGetedEffect = Globe.cheshenAssetBundleManager.GetFromAssetBundle("CarGetedEffect", typeof(GameObject));

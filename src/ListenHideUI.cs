@@ -18,7 +18,7 @@ public class ListenHideUI : MonoBehaviour
 
     void Show()
     {
-        remember = gameObject.activeInHierarchy;
+        remember = gameObject.activeSelf;
         gameObject.SetActive(true);
     }
 

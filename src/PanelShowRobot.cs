@@ -19,7 +19,7 @@ public class PanelShowRobot : MonoBehaviour {
     void Start()
     {
         kb = BMath.GetKB(1.33333334f, 45, 1.7777778f, 60);
-        Out();
+        if (Globe.cheshenAssetBundleManager.hasDownloaded) Out();
     }
 
     private void In()

@@ -71,7 +71,7 @@ public class RobotShowController : MonoBehaviour {
         downPos = pos[0];
 
         Vector3 angle = trans.localEulerAngles;
-        angle.y -= delta.y;
+        angle.y -= delta.x;
         trans.localEulerAngles = angle;
     }
 

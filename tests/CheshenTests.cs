@@ -214,6 +214,17 @@ public class CheshenTests : GameTest
     }
 
     [Fact]
+    public void TheLogoLostWhileTheCarMovesInStillLetsBackCloseItAndLeave()
+    {
+        OpenProduct();
+        Run("found Logo", "frames 10", "lost Logo", "frames 150", "click BtnBack");
+        Assert.True(Find<CarInfo>("WeiJia").GetComponent<Vuforia.ObjectTargetBehaviour>().enabled);
+        Run("click BtnBack", "frames 2");
+        Assert.Equal("MainMenu", Engine.sceneName);
+        AssertNoExceptions();
+    }
+
+    [Fact]
     public void TakingAPhotoHidesTheUIForTheCaptureThenShowsThePhoto()
     {
         OpenProduct();
