@@ -218,7 +218,7 @@ public class CheshenTests : GameTest
     {
         OpenProduct();
         Run("found Logo", "frames 10", "lost Logo", "frames 150", "click BtnBack");
-        Assert.True(Find<CarInfo>("WeiJia").GetComponent<Vuforia.ObjectTargetBehaviour>().enabled);
+        Assert.True(Find<Vuforia.ObjectTargetBehaviour>("WeiJia").enabled);
         Run("click BtnBack", "frames 2");
         Assert.Equal("MainMenu", Engine.sceneName);
         AssertNoExceptions();
