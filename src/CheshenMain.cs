@@ -81,7 +81,7 @@ public class CheshenMain : MonoBehaviour
         var audioSource = GetComponent<AudioSource>();
         if (!audioSource) audioSource = gameObject.AddComponent<AudioSource>();
         audioSource.loop = true;
-        audioSource.clip = (Globe.cheshenAssetBundleManager.GetFromAssetBundle("Bg", typeof(AudioClip)) as AudioClip);
+        audioSource.clip = Globe.cheshenAssetBundleManager.GetFromAssetBundle("Bg", typeof(AudioClip)) as AudioClip;
         audioSource.Play();
     }
 

@@ -308,8 +308,7 @@ public class MainMenuUIControl : MonoBehaviour {
 	/// </summary>
 	void RightRestoreCards(){
 		GameObject tempGO=CardButtonOne;
-		GameObject tempGOTwo=CardButtonCreat;
-		CardButtonOne=tempGOTwo;
+		CardButtonOne=CardButtonCreat;
 		CardButtonTwo=tempGO;
 		CardButtonCreat=null;
 		CardButtonOne.GetComponent<UITexture>().depth=3;

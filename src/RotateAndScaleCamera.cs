@@ -28,8 +28,8 @@ public class RotateAndScaleCamera : MonoBehaviour {
     public void RestCameraPosition()
     {
         distance = 1.5f;
-        x = 135f + 0 * 45f;
-        y = 30f + 0f;
+        x = 135f;
+        y = 30f;
     }
 
     void Start()

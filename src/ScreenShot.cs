@@ -34,7 +34,7 @@ public class ScreenShot : MonoBehaviour {
                 EventManager.SendEvent(CustomEventType.OnHideUI);
             }
         }
-        BTool.ScreenShot(new BTool.ScreenShotFinish(TakePhotoFinish));
+        BTool.ScreenShot(TakePhotoFinish);
     }
 
     private static void TakePhotoFinish(Sprite sprite)

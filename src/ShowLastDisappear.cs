@@ -46,9 +46,7 @@ public class ShowLastDisappear : MonoBehaviour {
         }
         else
         {
-        	int newTheCreatModel = int.Parse(TheCreatModel);
-        	int newOldModelNameInt = modelNameInt;	
-        	int newJianZhi = CheckQiJiBian(newTheCreatModel, newOldModelNameInt);
+        	CheckQiJiBian(int.Parse(TheCreatModel), modelNameInt);
         	
             CreatModelRepeat(FilePath, TheCreatModel);          		
         }
@@ -66,8 +64,8 @@ public class ShowLastDisappear : MonoBehaviour {
             Destroy(lastModel);
         }
         distance = 1;
-        x = 235f + 0 * 0 + 0 * 45f;
-        y = 40f + 0f + 0 * 0;
+        x = 235f;
+        y = 40f;
 		Object obj = Globe.jimuAssetBundleManager.GetFromAssetBundle(TheCreatModel, typeof(GameObject));
 
         lastModel = Instantiate(obj) as GameObject;
@@ -102,8 +100,8 @@ public class ShowLastDisappear : MonoBehaviour {
             Destroy(lastModel);
         }
         distance = 1;
-        x = 235f + 0 * 0 + 0 * 45f;
-        y = 40f + 0f + 0 * 0;	
+        x = 235f;
+        y = 40f;	
 
         ObjectTracker tracker = TrackerManager.Instance.GetTracker<ObjectTracker>();
         tracker.Stop();

@@ -25,7 +25,7 @@ namespace Vuforia{
              	
              	// The "suiji" target picks 1..36, since the int Range maximum of 37 is excluded.
              	// Repeats are allowed here, unlike with the random button.
-             	if((TheCreatModel == "suiji"))
+             	if(TheCreatModel == "suiji")
              	{
              		//生成1-36的随机数
              		string pName;
