@@ -115,8 +115,8 @@ public class CarButton : MonoBehaviour
 
 		DestroyCar(ref car);
 
-		var a = Globe.cheshenAssetBundleManager.GetFromAssetBundle(carInfo.CarPrefabName, typeof(GameObject));
-		car = (Instantiate(a) as GameObject).GetComponent<Car>();
+		var carPrefab = Globe.cheshenAssetBundleManager.GetFromAssetBundle(carInfo.CarPrefabName, typeof(GameObject));
+		car = (Instantiate(carPrefab) as GameObject).GetComponent<Car>();
 		car.SetLayer(11);
 
 		car.transform.SetParent(carCamera);

@@ -27,8 +27,8 @@ public class CarShowThroughCard
 
 		int len = CheshenMain.instance.carInfos.Length;
 		carInfo = CheshenMain.instance.carInfos[Random.Range(0, len)];
-		Object a = Globe.cheshenAssetBundleManager.GetFromAssetBundle(carInfo.CarPrefabName, typeof(GameObject));
-		car = Object.Instantiate(a) as GameObject;
+		Object carPrefab = Globe.cheshenAssetBundleManager.GetFromAssetBundle(carInfo.CarPrefabName, typeof(GameObject));
+		car = Object.Instantiate(carPrefab) as GameObject;
 		car.transform.position = startPos;
 		car.transform.eulerAngles = new Vector3(-90, 180, 0);
 		car.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
@@ -51,14 +51,14 @@ public class CarShowThroughCard
 
 	static void EffectInAndCreateRobot()
 	{
-		Object a = Globe.cheshenAssetBundleManager.GetFromAssetBundle("CarChangeEffectL", typeof(GameObject));
-		GameObject go = Object.Instantiate(a) as GameObject;
+		Object effectPrefab = Globe.cheshenAssetBundleManager.GetFromAssetBundle("CarChangeEffectL", typeof(GameObject));
+		GameObject go = Object.Instantiate(effectPrefab) as GameObject;
 		go.transform.localPosition = new Vector3(0, 0.01f, 0);
 		go.transform.localEulerAngles = new Vector3(90, 0, 0);
 		go.transform.localScale = new Vector3(1, 1.5f, 1.2f);
 
-		Object b = Globe.cheshenAssetBundleManager.GetFromAssetBundle(carInfo.RobotPrefabName, typeof(GameObject));
-		robot = Object.Instantiate(b) as GameObject;
+		Object robotPrefab = Globe.cheshenAssetBundleManager.GetFromAssetBundle(carInfo.RobotPrefabName, typeof(GameObject));
+		robot = Object.Instantiate(robotPrefab) as GameObject;
 		robot.GetComponent<Robot>().enabled = false;
 		robot.transform.position = new Vector3(-0.03f, 0.6f, -0.4f);
 		robot.transform.eulerAngles = new Vector3(-90, -180, 0);
@@ -83,8 +83,8 @@ public class CarShowThroughCard
 		DestroyObj(ref car);
 
 		canClose = true;
-		CheshenMain x = CheshenMain.instance;
-		x.SetCanLogoTracking(false);
+		CheshenMain main = CheshenMain.instance;
+		main.SetCanLogoTracking(false);
 
 		if (robot)
 		{
@@ -98,10 +98,10 @@ public class CarShowThroughCard
 			robot.AddComponent<RobotShowController>();
 		}
 
-		x.labelRemind.enabled = true;
-		x.labelRemind.text = "点击返回按钮关闭";
-		x.nameForLogoRobotIn.enabled = true;
-		x.nameForLogoRobotIn.text = carInfo.carName.ToString();
+		main.labelRemind.enabled = true;
+		main.labelRemind.text = "点击返回按钮关闭";
+		main.nameForLogoRobotIn.enabled = true;
+		main.nameForLogoRobotIn.text = carInfo.carName.ToString();
 	}
 
 	static void DestroyObj(ref GameObject go)
@@ -113,7 +113,7 @@ public class CarShowThroughCard
 		}
 	}
 
-	internal static void HideWhenLostTracnkable()
+	internal static void HideWhenLostTrackable()
 	{
 		DestroyObj(ref car);
 		canClose = true;

@@ -186,7 +186,7 @@ public class CheshenMain : MonoBehaviour
         var go = objs[0] as GameObject;
         if (go.name.Equals("Logo"))
         {
-            CarShowThroughCard.HideWhenLostTracnkable();
+            CarShowThroughCard.HideWhenLostTrackable();
             return;
         }
         if (go.GetComponent<ImageTargetBehaviour>() && scanCarRemind)

@@ -81,10 +81,10 @@ public class ClickLoadLevel : MonoBehaviour {
 	}
 
 	void StartLoadLevel(){
-		StartCoroutine(LaodLevel());
+		StartCoroutine(LoadLevel());
 	}
 
-	IEnumerator LaodLevel(){
+	IEnumerator LoadLevel(){
 		yield return new WaitForSeconds(0.5f);
 		Globe.assetBundleLoading=false;
 		if(Globe.loadName=="JiMuPlay"){

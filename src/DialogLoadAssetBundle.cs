@@ -27,10 +27,10 @@ public class DialogLoadAssetBundle : MonoBehaviour
     {
         instance = this;
         slider.value = 0;
-        Invoke("SetStartLsitenProgress", 0.5f);
+        Invoke("SetStartListenProgress", 0.5f);
     }
 
-    void SetStartLsitenProgress()
+    void SetStartListenProgress()
     {
         canListenProgress = true;
     }
@@ -49,7 +49,7 @@ public class DialogLoadAssetBundle : MonoBehaviour
 
     internal void Close()
     {
-        CancelInvoke("SetStartLsitenProgress");
+        CancelInvoke("SetStartListenProgress");
         currAssetBundleManager = null;
         Destroy(gameObject);
     }

@@ -65,10 +65,10 @@ public class JiMuPlaySenceControl : MonoBehaviour {
     private Vector3 hideVec = new Vector3(0, 10000, 0);
     
     /// <summary>
-    /// Flags are indexed 0..35, one per model. CheckMyBool clears them all once every one is set,
-    /// so a new round of random picks begins.
+    /// Flags are indexed 0..35, one per model. CheckPickedModels clears them all once every one is
+    /// set, so a new round of random picks begins.
     /// </summary>
-    private bool[] myBool = new bool[36];//指示36个，哪些拼过，哪些没拼过
+    private bool[] pickedModels = new bool[36];//指示36个，哪些拼过，哪些没拼过
     private int j = -1;
 
     void OnDestroy()
@@ -109,31 +109,31 @@ public class JiMuPlaySenceControl : MonoBehaviour {
     /// <summary>
     /// Returns at the first unset flag. The flags are cleared only when all 36 are set.
     /// </summary>
-    private void CheckMyBool()
+    private void CheckPickedModels()
     {
         for (int i = 0; i <= 35; i++) {
-            if (myBool[i] == false) {
+            if (pickedModels[i] == false) {
                 return;
             }
         }
         for (int i = 0; i <= 35; i++)
         {
-            myBool[i] = false;
+            pickedModels[i] = false;
         }
     }
 
     void ButtonRandomClick(GameObject g)
     {
         // Range with int bounds excludes the maximum, so j is 0..35. The loop ends because the
-        // previous pick's CheckMyBool leaves at least one flag unset.
+        // previous pick's CheckPickedModels leaves at least one flag unset.
         j = UnityEngine.Random.Range(0, JiMuCount);
-        while(myBool[j])
+        while(pickedModels[j])
         {
             j = UnityEngine.Random.Range(0, JiMuCount);
         }
 
-        myBool[j] = true;
-        CheckMyBool();
+        pickedModels[j] = true;
+        CheckPickedModels();
 
         // Shifts j to 1..36 for the name. For example, j=4 gives "1904" and j=12 gives "1912".
         j++;

@@ -76,7 +76,7 @@ public class JiMuTests : GameTest
         }
         Assert.Equal(Enumerable.Range(1901, 36).Select(i => i.ToString()), names.OrderBy(s => s));
         // A new round: the flags are cleared, so the 37th pick can end (it would loop for ever otherwise).
-        var flags = (bool[])typeof(JiMuPlaySenceControl).GetField("myBool", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Find<JiMuPlaySenceControl>("UI Root"));
+        var flags = (bool[])typeof(JiMuPlaySenceControl).GetField("pickedModels", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Find<JiMuPlaySenceControl>("UI Root"));
         Assert.DoesNotContain(true, flags);
         Run("click ButtonRandom");
         Assert.InRange(int.Parse(Globe.spellingModelName), 1901, 1936);
