@@ -68,7 +68,7 @@ public class JiMuPlaySenceControl : MonoBehaviour {
     /// Flags are indexed 0..35, one per model. CheckPickedModels clears them all once every one is
     /// set, so a new round of random picks begins.
     /// </summary>
-    private bool[] pickedModels = new bool[36];//指示36个，哪些拼过，哪些没拼过
+    private bool[] pickedModels = new bool[JiMuCount];//指示36个，哪些拼过，哪些没拼过
     private int j = -1;
 
     void OnDestroy()

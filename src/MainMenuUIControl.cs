@@ -80,8 +80,8 @@ public class MainMenuUIControl : MonoBehaviour {
 			break;
 		}
 		
-		// -1 is SleepTimeout.NeverSleep, so the screen stays on while the menu is open.
-		Screen.sleepTimeout=-1;
+		// The screen stays on while the menu is open.
+		Screen.sleepTimeout=SleepTimeout.NeverSleep;
 	}
 
 	void ButtonShopClick(GameObject g){
