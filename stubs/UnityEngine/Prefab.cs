@@ -1,4 +1,4 @@
-// Stand-in for Unity's asset format and Instantiate: builds prefabs from the JSON format of DESIGN.md
+// Stand-in for Unity's asset format and Instantiate: builds prefabs from their JSON form
 // and deep-copies hierarchies with the fields Unity serializes.
 using System;
 using System.Collections.Generic;
