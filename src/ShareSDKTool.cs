@@ -63,10 +63,8 @@ public class ShareSDKTool {
 		//设置分享的 类型
 		shareParams["type"] = Convert.ToString(1);
 		
-		//创建分享结果
-		ShareResultEvent resultHandler = new ShareResultEvent(ShareResultHandler.Invoke);
 		//发送分享消息
-		ShareSDK.shareContent(type, shareParams, resultHandler);
+		ShareSDK.shareContent(type, shareParams, ShareResultHandler);
 	}
 	
 	private static void ShareResultHandler (ResponseState state, PlatformType type,Hashtable shareInfo, Hashtable error, bool end){
